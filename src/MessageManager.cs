@@ -34,3 +34,23 @@ public struct MessageSubscriber
     public MESSAGE_TYPE[] msgTypes;
     public MessageHandler Handler;
 }
+
+/// <summary>
+/// Hands each published message to the Handler of every subscriber whose msgTypes hold its type.
+/// The subscribers are wired in the scene.
+/// </summary>
+public class MessageManager : MonoBehaviour
+{
+    public MessageSubscriber[] subscribers;
+
+    public void Publish(Message message)
+    {
+        foreach (MessageSubscriber subscriber in subscribers)
+        {
+            if (System.Array.IndexOf(subscriber.msgTypes, message.msgType) >= 0)
+            {
+                subscriber.Handler.HandleMessage(message);
+            }
+        }
+    }
+}
