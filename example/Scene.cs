@@ -18,6 +18,7 @@ public class Scene
     public Scene()
     {
         Time.time = 0;
+        // No key held, in this tick or the one before.
         Input.SetKeys();
         Input.SetKeys();
 
