@@ -16,7 +16,7 @@ while ((line = Console.ReadLine()) != null)
     }
     if (words.Length == 2 && words[0] == "message" && Enum.GetNames<MESSAGE_TYPE>().Contains(words[1]))
     {
-        scene.messages.GetComponent<MessageManager>().Publish(new Message { msgType = Enum.Parse<MESSAGE_TYPE>(words[1]) });
+        scene.Publish(Enum.Parse<MESSAGE_TYPE>(words[1]));
     }
     else if (words.Length == 2 && (words[0] == "-" || words[0].All(key => key == 'Z' || key == 'X'))
         && int.TryParse(words[1], out int ticks) && ticks >= 0)

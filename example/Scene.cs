@@ -62,7 +62,7 @@ public class Scene
 
     /// <summary>
     /// Runs ticks with keys held: FixedUpdate on every object, then a contact for each fist that
-    /// has just come into the wall, then the time moves on.
+    /// has just come into the wall, then the frame ends and the time moves on.
     /// </summary>
     public void Run(int ticks, params KeyCode[] keys)
     {
@@ -89,8 +89,15 @@ public class Scene
                     Contact(fists[i], wall, from + (to - from) * along);
                 }
             }
+            Object.EndFrame();
             Time.time += Time.fixedDeltaTime;
         }
+    }
+
+    public void Publish(MESSAGE_TYPE type)
+    {
+        messages.GetComponent<MessageManager>().Publish(new Message { msgType = type });
+        Object.EndFrame();
     }
 
     public void Contact(GameObject fist, GameObject other, Vector2 point)

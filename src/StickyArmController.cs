@@ -99,8 +99,8 @@ public class StickyArmController
     private float unextendStartTime;
 
     /// <summary>
-    /// Used for checkpoint resets. It removes one SpringJoint2D from the body, so two arms each
-    /// calling reset remove up to two.
+    /// Used for checkpoint resets. Like DetachArm, it removes only this arm's SpringJoint2D, the one
+    /// matching armID, so two arms resetting in the same frame remove both.
     /// </summary>
     public void reset()
     {
@@ -113,7 +113,7 @@ public class StickyArmController
         armFSM.r.direction.Set(0 ,0);
         armFSM.r.origin.Set(0 ,0);
         
-        MonoBehaviour.Destroy( body.GetComponent<SpringJoint2D>());
+        MonoBehaviour.Destroy( System.Array.Find(body.GetComponents<SpringJoint2D>(), joint => joint.GetInstanceID() == armID));
         this.fist.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.None;
         body.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         body.GetComponent<Rigidbody2D>().angularVelocity = 0;

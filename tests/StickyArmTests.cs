@@ -24,11 +24,6 @@ public class StickyArmTests
         Assert.Equal(y, gameObject.transform.position.y, 0.01f);
     }
 
-    private static void Publish(Scene scene, MESSAGE_TYPE type)
-    {
-        scene.messages.GetComponent<MessageManager>().Publish(new Message { msgType = type });
-    }
-
     /// <summary>
     /// Past the first 0.5 s, FistR spun 40 degrees and fired: it sticks at (60, 50.35).
     /// </summary>
@@ -135,7 +130,7 @@ public class StickyArmTests
         Scene scene = HookFistR();
         HookFistL(scene);
 
-        Publish(scene, MESSAGE_TYPE.RESET_PLAYER_TO_CHECKPOINT);
+        scene.Publish(MESSAGE_TYPE.RESET_PLAYER_TO_CHECKPOINT);
         AssertAt(10, 5, scene.body);
         Assert.Equal(ArmState.IDLE, State(scene.fistL));
         Assert.Equal(ArmState.IDLE, State(scene.fistR));
@@ -195,7 +190,7 @@ public class StickyArmTests
         Scene scene = new Scene();
         scene.messages.GetComponent<MessageManager>().subscribers[0].msgTypes = new[] { MESSAGE_TYPE.PLAYER_DIE };
 
-        Publish(scene, MESSAGE_TYPE.RESET_PLAYER_TO_CHECKPOINT);
+        scene.Publish(MESSAGE_TYPE.RESET_PLAYER_TO_CHECKPOINT);
         AssertAt(0, 0, scene.body);
         AssertAt(3, 0, scene.fistR);
     }

@@ -18,15 +18,30 @@ namespace UnityEngine
             return instanceID;
         }
 
+        private static readonly List<Component> destroyed = new List<Component>();
+
         /// <summary>
-        /// Removes a component from its GameObject at once. Null does nothing.
+        /// As in the engine, a component stays on its GameObject until the frame ends. Null does
+        /// nothing.
         /// </summary>
         public static void Destroy(Object obj)
         {
             if (obj is Component component)
             {
+                destroyed.Add(component);
+            }
+        }
+
+        /// <summary>
+        /// The end of a frame: removes what Destroy was given during it.
+        /// </summary>
+        public static void EndFrame()
+        {
+            foreach (Component component in destroyed)
+            {
                 component.gameObject.components.Remove(component);
             }
+            destroyed.Clear();
         }
 
         public override string ToString()
