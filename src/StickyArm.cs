@@ -63,10 +63,10 @@ public class StickyArm : MonoBehaviour
     /// Returns null when no joint on the core has that instance ID. This includes the starting
     /// armID, before any joint was created.
     /// </summary>
-    SpringJoint2D FindSprintJointWithID(int instanceID)
+    SpringJoint2D FindSpringJointWithID(int instanceID)
     {
-        SpringJoint2D[] sprintJoints = core.GetComponents<SpringJoint2D>();
-        foreach (SpringJoint2D joint in sprintJoints)
+        SpringJoint2D[] springJoints = core.GetComponents<SpringJoint2D>();
+        foreach (SpringJoint2D joint in springJoints)
         {
             if (joint.GetInstanceID() == instanceID)
             {
@@ -99,18 +99,18 @@ public class StickyArm : MonoBehaviour
             
             // armID is replaced by the joint's instance ID. That lets DetachArm destroy only this
             // arm's joint when both arms share the core.
-            if (FindSprintJointWithID(armID)  == null)
+            if (FindSpringJointWithID(armID)  == null)
             {
 
 
-                SpringJoint2D sprintJoint = core.AddComponent<SpringJoint2D>() as SpringJoint2D;
-                armID = sprintJoint.GetInstanceID();
+                SpringJoint2D springJoint = core.AddComponent<SpringJoint2D>();
+                armID = springJoint.GetInstanceID();
                 controller.armID = armID;
-                sprintJoint.autoConfigureConnectedAnchor = true;
-                sprintJoint.connectedBody = GetComponent<Rigidbody2D>();
-                sprintJoint.distance = 3;
-                sprintJoint.dampingRatio = 0.8f;
-                sprintJoint.enableCollision = true;
+                springJoint.autoConfigureConnectedAnchor = true;
+                springJoint.connectedBody = GetComponent<Rigidbody2D>();
+                springJoint.distance = 3;
+                springJoint.dampingRatio = 0.8f;
+                springJoint.enableCollision = true;
                 
             }
             // Freezing the fist makes it the fixed end of the spring. DetachArm releases it.
