@@ -353,8 +353,8 @@ public class StickyArmController
             Rigidbody2D rb = fist.GetComponent<Rigidbody2D>();
             // Example: a speed of 150 with Unity's default 0.02 s step adds 3 units per tick, so
             // reaching 120 takes about 40 ticks.
-            Vector2 nextPosistion = r.GetPoint(currentDistance + MOVING_SPEED * Time.fixedDeltaTime);
-             rb.MovePosition(nextPosistion);
+            Vector2 nextPosition = r.GetPoint(currentDistance + MOVING_SPEED * Time.fixedDeltaTime);
+             rb.MovePosition(nextPosition);
 
             this.armFSM.move_locked = true;
             this.armFSM.state = ArmState.EXTENDING;
@@ -483,13 +483,13 @@ public class StickyArmController
     /// </summary>
     private void DetachArm()
     {
-        SpringJoint2D[] myComponents = body.GetComponents<SpringJoint2D> ();
-        foreach(var a in myComponents)
+        SpringJoint2D[] springJoints = body.GetComponents<SpringJoint2D> ();
+        foreach(var joint in springJoints)
         {
             Debug.Log(armID);
-            if(a.GetInstanceID() == armID)
+            if(joint.GetInstanceID() == armID)
             {
-                MonoBehaviour.Destroy(a);
+                MonoBehaviour.Destroy(joint);
         
             }
 
