@@ -339,7 +339,6 @@ public class StickyArmController
         Debug.Log("Extending left arm");
         float MOVING_SPEED = this.ExtendingSpeed;
         Ray2D r = this.armFSM.r;
-        LayerMask mask = LayerMask.NameToLayer("wall");
 
         if(r.direction == ZEROV)
         {

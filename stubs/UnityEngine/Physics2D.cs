@@ -52,24 +52,4 @@ namespace UnityEngine
     {
         public Vector2 point;
     }
-
-    public struct LayerMask
-    {
-        /// <summary>
-        /// The engine's built-in layers by number; the project defines none of its own.
-        /// </summary>
-        private static readonly string[] layerNames = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
-
-        public int value;
-
-        public static int NameToLayer(string layerName)
-        {
-            return Array.IndexOf(layerNames, layerName);
-        }
-
-        public static implicit operator LayerMask(int value)
-        {
-            return new LayerMask { value = value };
-        }
-    }
 }
