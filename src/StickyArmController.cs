@@ -154,20 +154,17 @@ public class StickyArmController
         // GetKeyDown is tested first, so a press tick counts as DOWN and not PRESSING.
         if( Input.GetKeyDown(armControl))
         {
-            UserInputEvent evt = UserInputEvent.DOWN;
-            this.armFSM.action = StateTransit(this.armFSM.state, evt);
+            this.armFSM.action = StateTransit(this.armFSM.state, UserInputEvent.DOWN);
             DoAction(this.armFSM.action);
         }
         else if (Input.GetKey(armControl))
         {
-            UserInputEvent evt = UserInputEvent.PRESSING;
-            this.armFSM.action = StateTransit(this.armFSM.state, evt);
+            this.armFSM.action = StateTransit(this.armFSM.state, UserInputEvent.PRESSING);
             DoAction(this.armFSM.action);
         }
         else if (Input.GetKeyUp(armControl))
         {
-            UserInputEvent evt = UserInputEvent.UP;
-            this.armFSM.action = StateTransit(this.armFSM.state, evt);
+            this.armFSM.action = StateTransit(this.armFSM.state, UserInputEvent.UP);
             DoAction(this.armFSM.action);
         }
         else 
@@ -337,7 +334,6 @@ public class StickyArmController
     {
         SetFistColliderInteractive(true);
         Debug.Log("Extending left arm");
-        float MOVING_SPEED = this.ExtendingSpeed;
         Ray2D r = this.armFSM.r;
 
         if(r.direction == ZEROV)
@@ -352,7 +348,7 @@ public class StickyArmController
             Rigidbody2D rb = fist.GetComponent<Rigidbody2D>();
             // Example: a speed of 150 with Unity's default 0.02 s step adds 3 units per tick, so
             // reaching 120 takes about 40 ticks.
-            Vector2 nextPosition = r.GetPoint(currentDistance + MOVING_SPEED * Time.fixedDeltaTime);
+            Vector2 nextPosition = r.GetPoint(currentDistance + this.ExtendingSpeed * Time.fixedDeltaTime);
              rb.MovePosition(nextPosition);
 
             this.armFSM.move_locked = true;
@@ -379,13 +375,11 @@ public class StickyArmController
     private void UnExtendArm()
     {
         Debug.Log("UnExtending left arm");
-        
-        float MOVING_SPEED = this.UnextendingSpeed;
         Ray2D r = this.armFSM.r;
 
         SetFistColliderInteractive(false);
 
-        Vector2 idlePosition = (Vector2)(body.transform.position + this.fistIdlePositionRelativeToBody);
+        Vector2 idlePosition = body.transform.position + this.fistIdlePositionRelativeToBody;
         if(r.origin == ZEROV)
         {
             r.origin = fist.transform.position;
@@ -395,9 +389,9 @@ public class StickyArmController
         float currentDistance =  Vector2.Distance(idlePosition , fist.transform.position)  ;
         // Example: a speed of 300 with a 0.02 s step covers 6 units per tick, so the retraction
         // ends once the fist is within 6 units.
-        if(currentDistance > MOVING_SPEED * Time.fixedDeltaTime)
+        if(currentDistance > this.UnextendingSpeed * Time.fixedDeltaTime)
         {
-            fist.transform.position = r.GetPoint(MOVING_SPEED * Time.fixedDeltaTime);
+            fist.transform.position = r.GetPoint(this.UnextendingSpeed * Time.fixedDeltaTime);
             
             this.armFSM.move_locked = true;
             this.armFSM.state = ArmState.UNEXTENDING;
@@ -441,12 +435,10 @@ public class StickyArmController
     /// </summary>
     private void SpinArm()
     {
-        float ROTATING_SPEED = SpinningSpeed;
         Debug.Log("Spin left arm");
         SetFistColliderInteractive(false);
-        fist.transform.Rotate(AXIS_Z, ROTATING_SPEED * Time.fixedDeltaTime);
-        Ray2D r;
-        r = new Ray2D();
+        fist.transform.Rotate(AXIS_Z, SpinningSpeed * Time.fixedDeltaTime);
+        Ray2D r = new Ray2D();
         r.origin = body.transform.position;
         r.direction = fist.transform.right;
         fist.transform.position = r.GetPoint(this.fistIdlePositionRelativeToBody.magnitude);

@@ -26,8 +26,7 @@ public class bodyMsgHandler : MessageHandler
         {
             case MESSAGE_TYPE.RESET_PLAYER_TO_CHECKPOINT:
             Debug.LogWarning("RESET PLAYER POSITION");
-            var handler = boundChecker.GetComponent<SetCheckPoint>();
-            transform.position =  handler.lastCheckPoint.transform.position;
+            transform.position =  boundChecker.GetComponent<SetCheckPoint>().lastCheckPoint.transform.position;
             // Arms are reset after the body moves, so the fists snap to the new spot. Input then
             // pauses for 100 ticks, which is 2 s at a 0.02 s step.
             this.fistL.GetComponent<StickyArm>().controller.reset();
